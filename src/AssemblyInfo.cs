@@ -22,6 +22,8 @@ using System.Windows;
 // COM, set the ComVisible attribute to true on that type.
 [assembly: ComVisible(false)]
 
+[assembly: InternalsVisibleTo("JalbeTec.MP3Trim.Tests")]
+
 //The theme specific resource dictionary location
 //(used if a resource is not found in the page,
 // or application resource dictionaries)

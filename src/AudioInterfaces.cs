@@ -1,4 +1,5 @@
 using System;
+using PlaybackStoppedEventArgs = NAudio.Wave.StoppedEventArgs;
 
 internal interface IMediaSourceProvider
 {

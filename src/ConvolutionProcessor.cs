@@ -8,9 +8,8 @@ internal sealed class ConvolutionProcessor
 
 	public float[] Convolve(float[] source, float[] impulse)
 	{
-		// Length is source.Length + impulse.Length. With 3 and 2 that gives 5 slots, and the last
-		// one gets no terms and stays 0.
-		var result = new float[source.Length + impulse.Length];
+		// A full convolution has source.Length + impulse.Length - 1 values: 4 with 3 and 2.
+		var result = new float[source.Length + impulse.Length - 1];
 		for (int n = 0; n < result.Length; n++)
 		{
 			for (int k = 0; k < impulse.Length; k++)

@@ -49,7 +49,7 @@ internal sealed class NativeBufferReader : IDisposable
         {
             // All calls into the native library go through the shared Sync lock, so several
             // wrappers on the same library do not interleave.
-            NativeException.ThrowOnFailure(
+            NativeException.Check(
                 NativeMethods.Initialize(
                     native,
                     this.args,

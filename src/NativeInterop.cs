@@ -31,13 +31,13 @@ internal static class NativeInterop
     /// passed as a wide string.
     /// </summary>
     [DllImport("mfreadwrite.dll", EntryPoint = "MFCreateSourceReaderFromURL", ExactSpelling = true, PreserveSig = false)]
-    public static extern void MFCreateSourceReaderFromURL([In] [MarshalAs(UnmanagedType.LPWStr)] string url, [In] IBaseObject attributes, [MarshalAs(UnmanagedType.Interface)] out IMFSourceReader sourceReader);
+    public static extern void MFCreateSourceReaderFromURL([In] [MarshalAs(UnmanagedType.LPWStr)] string url, [In] IBaseObject attributes, [MarshalAs(UnmanagedType.Interface)] out ISourceReader sourceReader);
 
     [DllImport("mfreadwrite.dll", EntryPoint = "MFCreateSourceReaderFromByteStream", ExactSpelling = true, PreserveSig = false)]
-    public static extern void MFCreateSourceReaderFromByteStream([In] IMFByteStream byteStream, [In] IBaseObject attributes, [MarshalAs(UnmanagedType.Interface)] out IMFSourceReader sourceReader);
+    public static extern void MFCreateSourceReaderFromByteStream([In] IMFByteStream byteStream, [In] IBaseObject attributes, [MarshalAs(UnmanagedType.Interface)] out ISourceReader sourceReader);
 
     [DllImport("mfreadwrite.dll", EntryPoint = "MFCreateSinkWriterFromURL", ExactSpelling = true, PreserveSig = false)]
-    public static extern void MFCreateSinkWriterFromURL([In] [MarshalAs(UnmanagedType.LPWStr)] string url, [In] IMFByteStream byteStream, [In] IBaseObject attributes, out IMFSinkWriter sinkWriter);
+    public static extern void MFCreateSinkWriterFromURL([In] [MarshalAs(UnmanagedType.LPWStr)] string url, [In] IMFByteStream byteStream, [In] IBaseObject attributes, out ISinkWriter sinkWriter);
 
     [DllImport("mfplat.dll", EntryPoint = "MFCreateMFByteStreamOnStream", ExactSpelling = true, PreserveSig = false)]
     public static extern void MFCreateMFByteStreamOnStream([In] IStream stream, out IMFByteStream byteStream);
@@ -53,7 +53,7 @@ internal static class NativeInterop
     internal static extern void MFCreateSample(out ResolvedTarget sample);
 
     [DllImport("mfplat.dll", EntryPoint = "MFCreateMemoryBuffer", ExactSpelling = true, PreserveSig = false)]
-    internal static extern void MFCreateMemoryBuffer(int maxLength, out IMFMediaBuffer buffer);
+    internal static extern void MFCreateMemoryBuffer(int maxLength, out IMediaBuffer buffer);
 
     [DllImport("mfplat.dll", EntryPoint = "MFCreateAttributes", ExactSpelling = true, PreserveSig = false)]
     internal static extern void MFCreateAttributes([MarshalAs(UnmanagedType.Interface)] out IBaseObject attributes, [In] int initialSize);

@@ -284,7 +284,9 @@ sealed class RecordSerializer<T0>: SerializerBase {
 		if(primaryKey != null)
 			primaryValue = primaryKey.GetValue(obj, null);
 
-		writer.Write(@"entity_{0}:", typeName);
+		// Read takes the name between backticks and the values inside meta( ... ); DeserializeArgs
+		// cuts off "meta(" and the character after it.
+		writer.Write(@"entity_`{0}` meta( ", typeName);
 		bool firstWritten = true;
 
 		if(attachedTo != null) {
@@ -300,7 +302,7 @@ sealed class RecordSerializer<T0>: SerializerBase {
 			// instead of reading a property from it.
 			Serialize(writer, info, namedProperties ? (object)obj : info.GetValue(obj, null));
 		}
-		writer.WriteLine(@";");
+		writer.WriteLine(@");");
 
 		if(subSerializers != null) {
 			foreach(var pair in subSerializers) {

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using System.Diagnostics;
 using System.Globalization;
 
-internal static class TraceLogger
+internal static partial class TraceLogger
 {
 
     public static void LogException(Exception ex, string header)

@@ -5,6 +5,12 @@ using System.Linq;
 using JalbeTec.Controls;
 using System.Windows.Threading;
 using JalbeTec.MP3Trim.Properties;
+using AudioChunk = NAudio.Wave.Mp3Frame;
+using AudioFileReader = NAudio.Wave.Mp3FileReader;
+using AudioPlayer = NAudio.Wave.WaveOutEvent;
+using AudioStreamBase = NAudio.Wave.WaveStream;
+using Mp3Parser = NAudio.Wave.Mp3FileReader;
+using PlaybackStoppedEventArgs = NAudio.Wave.StoppedEventArgs;
 
 namespace JalbeTec.MP3Trim
 {
@@ -170,7 +176,7 @@ namespace JalbeTec.MP3Trim
                 }
                 // Seconds times sample rate, rounded down, with no channel factor. For example,
                 // 2.5 s at 44100 Hz gives 110250.
-                return (int)Math.Floor(inputStream.TotalTime.TotalSeconds * inputStream.GetWaveFormat().SampleRate);
+                return (int)Math.Floor(inputStream.TotalTime.TotalSeconds * inputStream.WaveFormat.SampleRate);
             }
         }
 
@@ -357,12 +363,8 @@ namespace JalbeTec.MP3Trim
                 {
                     using (var destFileStream = File.Create(fileName))
                     {
-                        // The tags and the Xing header frame are written ahead of every audio
-                        // frame.
-                        if (mp3Reader.Id3v1Tag != null)
-                        {
-                            destFileStream.Write(mp3Reader.Id3v1Tag, 0, mp3Reader.Id3v1Tag.Length);
-                        }
+                        // The ID3v2 tag and the Xing header frame are written ahead of every audio
+                        // frame; the ID3v1 tag ends the file.
                         if (mp3Reader.Id3v2Tag != null && mp3Reader.Id3v2Tag.RawData != null)
                         {
                             destFileStream.Write(mp3Reader.Id3v2Tag.RawData, 0, mp3Reader.Id3v2Tag.RawData.Length);
@@ -382,6 +384,10 @@ namespace JalbeTec.MP3Trim
                             {
                                 destFileStream.Write(frame.RawData, 0, frame.RawData.Length);
                             }
+                        }
+                        if (mp3Reader.Id3v1Tag != null)
+                        {
+                            destFileStream.Write(mp3Reader.Id3v1Tag, 0, mp3Reader.Id3v1Tag.Length);
                         }
                     }
                 }

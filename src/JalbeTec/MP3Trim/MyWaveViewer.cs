@@ -28,9 +28,9 @@ namespace JalbeTec.MP3Trim
 
         void viewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Any property not starting with "Is" drops the cached columns, so the next render
-            // reads the file again.
-            if (!e.PropertyName.StartsWith("Is", StringComparison.Ordinal))
+            // Any property but the playing flags (Playing, PlayingStart, PlayingEnd) drops the
+            // cached columns, so the next render reads the file again.
+            if (!e.PropertyName.StartsWith("Playing", StringComparison.Ordinal))
             { 
                 //Mark as needing re-render
                 RenderMinMax.Clear();
