@@ -40,6 +40,14 @@ static int find(void *instance)
     return -1;
 }
 
+/* The slot of an initialised reader; -1, with the failing status, for any other instance. */
+static int initialized(void *instance, int *status)
+{
+    int slot = instance == NULL ? -1 : find(instance);
+    *status = instance == NULL ? STATUS_NO_READER : slot < 0 ? STATUS_NOT_INITIALIZED : STATUS_SUCCESS;
+    return slot;
+}
+
 int Initialize(void *instance, DATA_READER_ARGS *args, int size)
 {
     if (instance == NULL)
@@ -60,11 +68,9 @@ int UpdateStatus(void *instance, DATA_READER_ARGS *args, int size)
 {
     (void)args;
     (void)size;
-    if (instance == NULL)
-        return STATUS_NO_READER;
-    int slot = find(instance);
+    int status, slot = initialized(instance, &status);
     if (slot < 0)
-        return STATUS_NOT_INITIALIZED;
+        return status;
     DATA_READER_ARGS *kept = readers[slot].args;
     for (int i = 0; i < kept->nNumBytes; i++)
         readers[slot].checksum = readers[slot].checksum * 31 + kept->pBuf[i];
@@ -76,11 +82,9 @@ int Uninitialize(void *instance, DATA_READER_ARGS *args, int size)
 {
     (void)args;
     (void)size;
-    if (instance == NULL)
-        return STATUS_NO_READER;
-    int slot = find(instance);
+    int status, slot = initialized(instance, &status);
     if (slot < 0)
-        return STATUS_NOT_INITIALIZED;
+        return status;
     readers[slot].instance = NULL;
     readers[slot].args = NULL;
     return STATUS_SUCCESS;

@@ -26,6 +26,7 @@ namespace JalbeTec.MP3Trim.Tests
                 device.Start();
                 Assert.True(bothArrived.Wait(5000));
                 device.Stop();
+                // The third message falls due at 1000 ms: once stopped, the device holds it back.
                 Thread.Sleep(1500);
             }
             File.Delete(input);
