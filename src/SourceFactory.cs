@@ -17,7 +17,7 @@ internal static class SourceFactory
 		{
 			throw new ArgumentException("Only 16-bit PCM and 32-bit IEEE float wave data can be read.", "source");
 		}
-		return new StreamSampleSource(source, pcm16 ? 2 : 4);
+		return new StreamSampleSource(source, format);
 	}
 
 	private sealed class StreamSampleSource : ISampleProvider
@@ -27,11 +27,10 @@ internal static class SourceFactory
 		private readonly int bytesPerSample;
 		private byte[] bytes = new byte[0];
 
-		public StreamSampleSource(SourceStream source, int bytesPerSample)
+		public StreamSampleSource(SourceStream source, WaveFormat sourceFormat)
 		{
 			this.source = source;
-			this.bytesPerSample = bytesPerSample;
-			WaveFormat sourceFormat = source.GetWaveFormat();
+			bytesPerSample = sourceFormat.GetBitsPerSample() / 8;
 			waveFormat = new WaveFormat(EncodingKind.IeeeFloat, sourceFormat.GetSampleRate(), 32, sourceFormat.GetChannels());
 		}
 
