@@ -48,12 +48,13 @@ namespace JalbeTec.MP3Trim
         {
             this.originalMp3File = originalMp3File;
 
+            // The reader is opened before the player, and handed to it before anything subscribes.
+            // A file that cannot be opened throws here, before the player, the timer or the viewer
+            // exist.
+            inputStream = new AudioFileReader(originalMp3File);
+
             outputDevice = new AudioPlayer();
             outputDevice.Volume = 1F;
-
-            // The reader is opened and handed to the player before anything subscribes. A file
-            // that cannot be opened throws here, before the timer or the viewer exist.
-            inputStream = new AudioFileReader(originalMp3File);
             outputDevice.Init(inputStream);
 
             outputDevice.PlaybackStopped += outputDevice_PlaybackStopped;

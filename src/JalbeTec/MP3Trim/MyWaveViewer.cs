@@ -48,10 +48,11 @@ namespace JalbeTec.MP3Trim
             //Vertical Line
             drawingContext.DrawLine(greenPen, new Point(midWidth, 0), new Point(midWidth, ActualHeight));
 
-            if (viewModel.GetReader() != null && RenderMinMax.Count == 0)
+            if (viewModel.GetReader() != null && RenderMinMax.Count == 0 && ActualWidth > 0)
             {
-                //Only need twice the playing time...
-                byte[] buffer = new byte[(int)Math.Floor(viewModel.GetReader().Length / viewModel.GetReader().TotalTime.TotalSeconds * Properties.Settings.Default.PlayingTime * 2 / ActualWidth)];
+                //Only need twice the playing time... in whole sample frames, so every read ends on one
+                int bufferLength = (int)Math.Floor(viewModel.GetReader().Length / viewModel.GetReader().TotalTime.TotalSeconds * Properties.Settings.Default.PlayingTime * 2 / ActualWidth);
+                byte[] buffer = new byte[bufferLength - bufferLength % viewModel.GetReader().BlockAlign];
                 viewModel.GetReader().CurrentTime = TimeSpan.FromSeconds(viewModel.StartSeconds);
                 for (ushort index = 0; index < ActualWidth; index++)
                 {
