@@ -55,7 +55,8 @@ sealed class RecordSerializer<T0>: SerializerBase {
 				Where(p => !p.GetCustomAttributes(typeof(IgnoreAttribute), false).Any()).ToArray();
 
 			// Only readable and writable simple properties become columns; every other non-ignored
-			// property is treated as a child record.
+			// property but a read-only simple one, which could not be read back, is treated as a
+			// child record.
 			this.propInfos = rawProps.Where(IsWholeValue).ToList();
 			this.propertyNameAliases = rawProps.ToDictionary(p => p, p => p.GetCustomAttributes(typeof(ColumnNameAttribute), true).
 				OfType<ColumnNameAttribute>().
@@ -66,14 +67,15 @@ sealed class RecordSerializer<T0>: SerializerBase {
 			// mark at most one key.
 			primaryKey = propInfos.SingleOrDefault(p => p.GetCustomAttributes(typeof(KeyAttribute), false).Any());
 
-			var complexProps = rawProps.Except(propInfos).ToArray();
+			var complexProps = rawProps.Except(propInfos).Where(p => !IsSimpleProperty(p.PropertyType)).ToArray();
 			// Child properties without NestedAttribute are served by serializers for their element
 			// type, which are shared through the context.
 			subSerializers = complexProps.Where(p => !p.GetCustomAttributes(typeof(NestedAttribute), false).Any()).ToDictionary<PropertyInfo, PropertyInfo, SerializerBase>(p => p, 
 				UnserializableToMetaObject);
 			// Nested properties each get a private key-only serializer built by
-			// AttachmentToSerializer.
-			attachments = complexProps.Where(p => p.GetCustomAttributes(typeof(NestedAttribute), false).Any()).ToDictionary<PropertyInfo, PropertyInfo, RecordSerializer<T0>>(p => p,
+			// AttachmentToSerializer. A type without a key has nothing to refer to its records by,
+			// so its nested properties are left out.
+			attachments = complexProps.Where(p => primaryKey != null && p.GetCustomAttributes(typeof(NestedAttribute), false).Any()).ToDictionary<PropertyInfo, PropertyInfo, RecordSerializer<T0>>(p => p,
 				AttachmentToSerializer);
 		}
 	}
@@ -173,12 +175,9 @@ sealed class RecordSerializer<T0>: SerializerBase {
 			}
 			if(attachments != null) {
 				foreach(var pair in attachments) {
-					// This check tests typeof(T0) instead of each attachment's type, so after the
-					// first attachment no further schema block is added from this loop.
-					if(!subWritten.Contains(typeof(T0))) {
-						ret.AppendLine(pair.Value.BuildSchema(writtenElements));
-						subWritten.Add(typeof(T0));
-					}
+					// Every nested property has a block of its own. Its key-only serializer has no
+					// type of its own, so it is checked against a list of its own.
+					ret.AppendLine(pair.Value.BuildSchema(new List<Type>()));
 				}
 			}
 		}
@@ -307,9 +306,9 @@ sealed class RecordSerializer<T0>: SerializerBase {
 		if(subSerializers != null) {
 			foreach(var pair in subSerializers) {
 				var val = pair.Key.GetValue(obj, null);
-				// Only collections of reference types pass the IEnumerable<object> cast; a single
-				// non-null value is wrapped in a one-element array.
-				var iterator = val as IEnumerable<object>;
+				// A collection, of values or of objects, is written item by item; a single non-null
+				// value is wrapped in a one-element array.
+				var iterator = val is IEnumerable ? ((IEnumerable)val).Cast<object>() : null;
 				if(iterator != null)
 					pair.Value.WriteRecords(writer, iterator, primaryValue);
 				else if(val != null)
@@ -336,9 +335,9 @@ sealed class RecordSerializer<T0>: SerializerBase {
 
 		string objAsStr = obj as string;
 		if(pi.PropertyType == stringType || objAsStr != null) {
-			// Single quotes are escaped with a backslash; DeserializeArgs removes that backslash
-			// again when reading.
-			writer.Write(@"'{0}'", (objAsStr ?? string.Empty).Replace(@"'", @"\'"));
+			// Backslashes and single quotes are escaped with a backslash; DeserializeArgs removes
+			// that backslash again when reading.
+			writer.Write(@"'{0}'", (objAsStr ?? string.Empty).Replace(@"\", @"\\").Replace(@"'", @"\'"));
 		} else if(pi.PropertyType == typeof(DateTime) || pi.PropertyType == typeof(DateTime?)) {
 			writer.Write(@"{0}", obj);
 		} else if((obj as double?).GetValueOrDefault().Equals(double.NaN) ||
@@ -446,12 +445,12 @@ sealed class RecordSerializer<T0>: SerializerBase {
 					}
 
 					// Detect containing escape sequences - special one also detected outside of quotes
-					if(inString && c == '\\') { // Enter escape mode, ignore regular characters in here
+					if(inString && !inEscape && c == '\\') { // Enter escape mode, ignore regular characters in here
 						inEscape = true;
-					} else if(inEscape && c == '\'') { // Single escape - append a literal escaped string
+					} else if(inEscape && (c == '\'' || c == '\\')) { // Single escape - append a literal escaped string
 						inEscape = false;
 						// Drops the backslash that went into the buffer just before, so \' is read
-						// as a single quote.
+						// as a single quote and \\ as a single backslash.
 						partsDynamic[index].Remove(partsDynamic[index].Length - 1, 1);
 						partsDynamic[index].Append(c);
 						continue;
@@ -572,8 +571,8 @@ sealed class RecordSerializer<T0>: SerializerBase {
 			parentKey = DeserializePrimitiveValue(args[0], attachedTo.PropertyType);
 			offset++; // Skip parent key, is already deserialized
 		}
-		if(namedProperties) // Read directly, do not care about types
-			return (T1)Convert.ChangeType(args[1], typeof (T1), System.Globalization.CultureInfo.InvariantCulture);
+		if(namedProperties) // Read the value itself, which has no properties of its own
+			return (T1)DeserializePrimitiveValue(args[offset], typeof (T1));
 
 		// Else create new instance and use args for properties
 		var obj = Activator.CreateInstance<T1>();
@@ -608,6 +607,8 @@ sealed class RecordSerializer<T0>: SerializerBase {
 
 		if(type.IsEnum) {
 			ret = Enum.Parse(type, arg, false);
+		} else if(type == uriType) {
+			ret = arg == null ? null : new Uri(arg, UriKind.RelativeOrAbsolute);
 		} else {
 			ret = Convert.ChangeType(arg, type, System.Globalization.CultureInfo.InvariantCulture);
 		}
