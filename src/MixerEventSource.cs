@@ -110,23 +110,27 @@ internal sealed class MixerEventSource : IDisposable
 
 	/// <summary>
 	/// Runs on whichever thread the native layer calls from. Only Data and Error messages reach
-	/// handlers; others are ignored.
+	/// handlers; others are ignored. Each handler list is read once, so a handler removed on
+	/// another thread meanwhile cannot leave it null between the check and the call.
 	/// </summary>
 	private void OnNativeMessage(IntPtr connection, NativeMethods2.NativeMessage eventId, IntPtr instance, IntPtr wParam, IntPtr lParam)
 	{
+		EventHandler<DeviceMessageArgs> handler;
 		switch (eventId)
 		{
 			case NativeMethods2.NativeMessage.Data:
-				if (bufferCompleted != null)
+				handler = bufferCompleted;
+				if (handler != null)
 				{
-					bufferCompleted.Invoke(this, new DeviceMessageArgs(wParam.ToInt32(), lParam.ToInt32()));
+					handler.Invoke(this, new DeviceMessageArgs(wParam.ToInt32(), lParam.ToInt32()));
 				}
 				break;
 
 			case NativeMethods2.NativeMessage.Error:
-				if (messageReceived != null)
+				handler = messageReceived;
+				if (handler != null)
 				{
-					messageReceived.Invoke(this, new DeviceMessageArgs(wParam.ToInt32(), lParam.ToInt32()));
+					handler.Invoke(this, new DeviceMessageArgs(wParam.ToInt32(), lParam.ToInt32()));
 				}
 				break;
 		}

@@ -49,12 +49,22 @@ internal sealed class NativeBufferReader : IDisposable
         {
             // All calls into the native library go through the shared Sync lock, so several
             // wrappers on the same library do not interleave.
-            NativeException.Check(
-                NativeMethods.Initialize(
-                    native,
-                    this.args,
-                    System.Runtime.InteropServices.Marshal.SizeOf(this.args)),
-                ResourceLookup.GetString(1992786652));
+            try
+            {
+                NativeException.Check(
+                    NativeMethods.Initialize(
+                        native,
+                        this.args,
+                        System.Runtime.InteropServices.Marshal.SizeOf(this.args)),
+                    ResourceLookup.GetString(1992786652));
+            }
+            catch (NativeException)
+            {
+                // A reader that did not initialize is not uninitialized; the handles are freed.
+                this.native = IntPtr.Zero;
+                this.Dispose();
+                throw;
+            }
         }
     }
 
